@@ -1,0 +1,98 @@
+using System;
+using System.Text;
+using System.Data;
+using System.Data.OleDb;
+using MaxReports.Engine.Control ;
+using MaxReports.Engine.Engutil;
+using MaxReports.Report ;
+
+
+namespace MaxReports.Engine.Engdata
+{
+	public class DataSourceEngExec
+	{
+		protected internal SysReportsParamsFace SQLParams = null ;
+		protected internal DataSourceFactory XmlDataSource = null ;
+		protected internal OleDbConnection conn = null ;
+		protected internal string SQLString = null ;
+		protected internal bool isStoreProcedure = false ;
+		OleDbCommand commandstate = null ;
+		OleDbDataReader resultset = null ;
+		string resolveSQLString = null  ;
+
+		
+		public DataSourceEngExec() {
+		}
+		
+		protected internal virtual string initSQLString(){
+			if ( isStoreProcedure ) resolveSQLString = "" ;
+			else resolveSQLString = resolveParamSQLString() ;
+			return resolveSQLString ;
+		}
+		
+		OleDbDataReader ExecSQL() {
+			commandstate = new OleDbCommand(resolveSQLString,conn) ;
+			resultset = commandstate.ExecuteReader() ;
+			return resultset ;
+		}
+		
+		protected internal virtual OleDbDataReader execOracle() {
+			if ( isStoreProcedure ) return execOracleproc()  ;
+			else return ExecSQL() ;
+		}
+		
+		OleDbDataReader execOracleproc() {
+			commandstate = new OleDbCommand(SQLString,conn) ;
+			commandstate.CommandType = CommandType.StoredProcedure ;
+			int paramInit = 1 ;
+			XmlDataSource.FirstParam() ;
+			string paramStr = "param" ;
+			while(!XmlDataSource.ParamEof()){
+			  string sName = XmlDataSource.DataSourceParamName() ;
+			  string sValue = XmlDataSource.DataSourceParamValue() ;
+			  int sType = XmlDataSource.DataSourceParamType() ;
+			  if ( sType >= 1 && sType <= 3 && 
+				!XmlDataSource.DataSourceParamisOutResultSet() ) {
+				if ( sName.StartsWith("YD_ProcedureParamValue_") ) {
+				  sName = paramStr + paramInit.ToString() ;
+				  commandstate.Parameters.Add(sName,(object)sValue);
+				}else{
+				  string sName2 = paramStr + paramInit.ToString() ;
+				  commandstate.Parameters.Add(sName2,(object)getParamValue(sName)) ;
+				}
+			  }
+			  paramInit ++ ;
+			  XmlDataSource.NextParam() ;
+			}
+			resultset = commandstate.ExecuteReader() ;
+			return resultset ;
+		}
+		
+		protected internal virtual void Close() {
+			try{
+			  if ( resultset != null ) resultset.Close() ;
+			}catch{
+			}
+		}
+		
+		string resolveParamSQLString() {
+			StringBuilder ParamSQLString = new StringBuilder("") ;
+			StringBuilder ssb= new StringBuilder(SQLString) ;
+			StringBuilder ssb2= new StringBuilder();
+			string paramStr = DBTools.getParameterNameInString(ssb,ssb2);
+			while(paramStr != null ){
+			  ParamSQLString.Append(ssb2);
+			  ParamSQLString.Append(getParamValue(paramStr));
+			  paramStr = DBTools.getParameterNameInString(ssb,ssb2);
+			}
+			ParamSQLString.Append(ssb2);
+			return ParamSQLString.ToString() ;
+		}
+		
+		string getParamValue(string s) {
+			if ( SQLParams != null ) return SQLParams.getParamValue(s,true) ;
+			else return "" ;
+		}
+
+	}
+}

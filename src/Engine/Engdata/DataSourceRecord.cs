@@ -1,0 +1,78 @@
+using System;
+using System.Collections;
+using System.Xml.XPath;
+using MaxReports.Report.Data;
+namespace MaxReports.Engine.Engdata
+{
+	public class DataSourceRecord:DataSourceRecordFace
+	{
+		
+		protected internal System.String MastFiled = null;
+		private System.Collections.Hashtable Record = new System.Collections.Hashtable();
+		
+		public DataSourceRecord()
+		{
+			
+		}
+		//**************************************************************************
+		//向记录对象设置属性值
+		//INPUT: String , String
+		//OUTPUT: 无
+		//**************************************************************************
+		
+		public virtual void  setFieldValue(System.String Field, System.String Value)
+		{
+			Field = Field.ToLower();
+			
+			if (Record.Contains(Field))
+				Record.Remove(Field);
+			Record.Add(Field, Value);
+		}
+		
+		//**************************************************************************
+		//从记录对象取属性值
+		//INPUT: String
+		//OUTPUT: String
+		//**************************************************************************
+		
+		public virtual System.String getFieldValue(System.String Field)
+		{
+			Field = Field.ToLower();
+			return (System.String) Record[Field];
+		}
+		
+		//**************************************************************************
+		//转换生成xml格式件的行数据
+		//INPUT: 无
+		//OUTPUT: String
+		//exception : 无
+		//**************************************************************************
+		public virtual System.String toXml()
+		{
+			
+			System.Text.StringBuilder Result = new System.Text.StringBuilder("<");
+			System.String rootname = "ROW";
+			if (MastFiled != null && MastFiled.Length > 0)
+				rootname += MastFiled.ToLower();
+			
+			Result.Append(rootname);
+			System.Collections.IEnumerator temp_enum;
+			
+			temp_enum = ((System.Collections.ICollection) Record.Keys).GetEnumerator();
+			System.String temp_Str = "";
+			System.String fieldValue = "";
+			while (temp_enum.MoveNext())
+			{
+				temp_Str = (System.String) temp_enum.Current;
+				//' 从Record对象中取得每一个字段的值
+				fieldValue = (System.String) Record[temp_Str];
+				Result.Append(" " + temp_Str + "=\"" + System.Security.SecurityElement.Escape(fieldValue) + "\" ");
+			}
+			
+			Result.Append(">");
+			Result.Append("</" + rootname + ">");
+			
+			return Result.ToString();
+		}
+	}
+}
