@@ -182,6 +182,7 @@ namespace MaxReports.MaxComponent
 		{
 			if(!Site.DesignMode)
 			{
+				HttpContext.Current.Items[typeof(MaxReportsProvider)]=this;
 			}
 		}
 

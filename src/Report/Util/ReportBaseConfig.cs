@@ -64,6 +64,7 @@ namespace MaxReports.Report.Util
 	public static void setReportConfigPath(string value)
 	{
 		ReportBaseConfigPath=value;
+		lastmodiproject=0;
 		//检查路径最后一个字符,为\加上/,什么也不是加上/
 		if(!ReportBaseConfigPath.EndsWith("/"))
 				ReportBaseConfigPath+="/";	
