@@ -57,6 +57,9 @@ namespace MaxReports
       ((System.ComponentModel.ISupportInitialize)(this.maxReportsProvider1)).BeginInit();
       this.ParamProductIDs.SelectedIndexChanged += new System.EventHandler(this.CheckBoxList1_SelectedIndexChanged);
       this.Button1.Click += new System.EventHandler(this.Button1_Click);
+      this.maxReportsProvider1.SetMaxParam(this.ParamProductIDs, true);
+      this.maxReportsProvider1.SetMaxParam(this.ParamBeginDate, true);
+      this.maxReportsProvider1.SetMaxParam(this.ParamEndDate, true);
       // 
       // maxReportsProvider1
       // 
@@ -85,6 +88,7 @@ namespace MaxReports
 
     private void Button1_Click(object sender, System.EventArgs e)
     {
+      maxReportsProvider1.ReportEngine.BindReports();
     }
 
     private void CheckBoxList1_SelectedIndexChanged(object sender, System.EventArgs e)

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Text;
 using System.Web;
+using System.Web.Hosting;
 using System.Web.SessionState;
 using MaxReports.Engine.Control;
 using MaxReports.Engine.Engdebug;
@@ -37,7 +38,7 @@ namespace MaxReports.Tests
 		public static HttpContext NewContext()
 		{
 			Init();
-			HttpContext context = new HttpContext(new HttpRequest("Webform1.aspx", "http://localhost/Webform1.aspx", ""), new HttpResponse(new StringWriter()));
+			HttpContext context = new HttpContext(new SimpleWorkerRequest("/", WebRoot, "Webform1.aspx", "", new StringWriter()));
 			SessionStateUtility.AddHttpSessionStateToContext(context, new HttpSessionStateContainer("test", new SessionStateItemCollection(),
 				new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
 			HttpContext.Current = context;
