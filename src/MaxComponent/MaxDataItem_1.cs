@@ -37,7 +37,7 @@ namespace MaxReports.MaxComponent
 
     [
       Browsable(false),      
-      DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden),
+      DesignerSerializationVisibility(DesignerSerializationVisibility.Visible),
     ]
     public string ReportDataSource
     {
@@ -54,7 +54,7 @@ namespace MaxReports.MaxComponent
     [
 	    DefaultValue(null),
 	    Category("Data"),
-	    DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden),
+	    DesignerSerializationVisibility(DesignerSerializationVisibility.Visible),
 	    MergableProperty(false),
 	    TypeConverter(typeof(DataSetConverter))	    
 	    ]
@@ -74,7 +74,7 @@ namespace MaxReports.MaxComponent
     TypeConverter(typeof(DataMemberConverter)),
     Category("Data"),
     Description("报表所引用的数据源"),
-    DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)
+    DesignerSerializationVisibility(DesignerSerializationVisibility.Visible)
     ]
     public string DataMember 
     {
@@ -90,7 +90,7 @@ namespace MaxReports.MaxComponent
 
     [
     Category("Design"),
-    DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)
+    DesignerSerializationVisibility(DesignerSerializationVisibility.Visible)
     ]
     public string DataItemName
     {

@@ -101,7 +101,7 @@ namespace MaxReports.MaxComponent
 
         private void InitReportProjectPath()
         {
-            if (Site.DesignMode && currentPath == null)
+            if (Site != null && Site.DesignMode && currentPath == null)
             {
                 ControlDesignerHelper dhelper = new ControlDesignerHelper();
                 this.currentPath = dhelper.ProjectProperties("ActiveFileSharePath");
@@ -120,7 +120,7 @@ namespace MaxReports.MaxComponent
             MaxReports.Engine.Control.ReportFactory rf = rlf.getReport(newvalue);
             if (rf == null)
                 return;
-            this.DataItems.ClearOnAdd = true;
+            this.DataItems.Clear();
             for (int i = 0; i < rf.ReportDataSourceCount(); i++)
             {
                 this.DataItems.Add(new MaxDataItem(rf.getReportDataSourceName(i),null,rf.getReportDataSourceName(i)));               

@@ -1,7 +1,11 @@
 // Stand-in for System.Data.OleDb.OleDbCommand and its parameters, run by Npgsql.
-// A stored procedure is the PostgreSQL function of that name, its parameters passed by position.
+// A stored procedure is the PostgreSQL function of that name, its parameters passed by position;
+// in a text command each ? outside quotes is the next parameter. Strings go untyped, so that
+// PostgreSQL reads them as it reads a quoted literal.
 using System.Data.Common;
+using System.Text;
 using Npgsql;
+using NpgsqlTypes;
 
 namespace System.Data.OleDb
 {
@@ -15,6 +19,12 @@ namespace System.Data.OleDb
 			Parameters = new OleDbParameterCollection(command.Parameters);
 		}
 
+		public string CommandText
+		{
+			get { return command.CommandText; }
+			set { command.CommandText = value; }
+		}
+
 		public CommandType CommandType
 		{
 			get { return command.CommandType; }
@@ -25,6 +35,8 @@ namespace System.Data.OleDb
 
 		public OleDbDataReader ExecuteReader()
 		{
+			if (command.CommandType == CommandType.Text)
+				command.CommandText = numberMarkers(command.CommandText);
 			try
 			{
 				return new OleDbDataReader(command.ExecuteReader());
@@ -33,6 +45,27 @@ namespace System.Data.OleDb
 			{
 				throw new OleDbException(e.Message, e);
 			}
+		}
+
+		// Npgsql names its parameters: the n-th ? becomes @pn, and the n-th parameter is named pn.
+		private string numberMarkers(string sql)
+		{
+			StringBuilder text = new StringBuilder();
+			bool quoted = false;
+			int n = 0;
+			foreach (char c in sql)
+			{
+				if (c == '\'')
+					quoted = !quoted;
+				if (c != '?' || quoted)
+					text.Append(c);
+				else
+				{
+					command.Parameters[n].ParameterName = "p" + ++n;
+					text.Append("@p" + n);
+				}
+			}
+			return text.ToString();
 		}
 	}
 
@@ -50,6 +83,8 @@ namespace System.Data.OleDb
 		{
 			NpgsqlParameter parameter = new NpgsqlParameter();
 			parameter.Value = value;
+			if (value is string)
+				parameter.NpgsqlDbType = NpgsqlDbType.Unknown;
 			parameters.Add(parameter);
 		}
 	}

@@ -1,5 +1,5 @@
 // Stand-in for System.Data.OleDb.OleDbDataReader over an Npgsql reader. Its schema table gives
-// each column's OleDbType from the PostgreSQL type, and a precision and scale that are never DBNull.
+// each column's OleDbType from the PostgreSQL type, and a size, precision and scale that are never DBNull.
 using System.Data.Common;
 using Npgsql;
 
@@ -37,14 +37,14 @@ namespace System.Data.OleDb
 			DataTable schema = new DataTable("SchemaTable");
 			schema.Columns.Add("ColumnName", typeof(string));
 			schema.Columns.Add("ProviderType", typeof(int));
+			schema.Columns.Add("ColumnSize", typeof(int));
 			schema.Columns.Add("NumericPrecision", typeof(int));
 			schema.Columns.Add("NumericScale", typeof(int));
 			for (int i = 0; i < reader.FieldCount; i++)
 			{
 				DataRow column = columns.Rows[i];
-				int precision = toInt(column["NumericPrecision"]);
 				schema.Rows.Add(reader.GetName(i), (int)providerType(reader.GetDataTypeName(i)),
-					precision > 0 ? precision : toInt(column["ColumnSize"]), toInt(column["NumericScale"]));
+					toInt(column["ColumnSize"]), toInt(column["NumericPrecision"]), toInt(column["NumericScale"]));
 			}
 			return schema;
 		}

@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using System.ComponentModel.Design.Serialization;
 using System.Data;
 using System.Web;
 using System.Web.UI.WebControls;
@@ -54,6 +55,25 @@ namespace MaxReports.Tests
 			Assert.Contains("product_name=\"Tea &amp; cake\"", TestProject.DecodePacket(xml, "Sys_user_BaseInfoData"));
 			Assert.Same(engine, provider.ReportEngine);
 			Assert.Null(context.Items["Session_Sys_Report_InstanceEngine"]);
+		}
+
+		[Fact]
+		public void DesignerWritesDataItemsBackWithTheirNamesAndSources()
+		{
+			MaxDataItem item = new MaxDataItem("Sys_user_BaseInfoData", new DataSet(), "Sales");
+			item.DataMember = "Sales";
+
+			// As the designer's code serializer does: the converter's constructor, then each property it writes.
+			InstanceDescriptor made = (InstanceDescriptor)TypeDescriptor.GetConverter(item).ConvertTo(item, typeof(InstanceDescriptor));
+			MaxDataItem copy = (MaxDataItem)made.Invoke();
+			foreach (PropertyDescriptor property in TypeDescriptor.GetProperties(item))
+				if (!made.IsComplete && property.SerializationVisibility != DesignerSerializationVisibility.Hidden && property.ShouldSerializeValue(item))
+					property.SetValue(copy, property.GetValue(item));
+
+			Assert.Equal("Sys_user_BaseInfoData", copy.ReportDataSource);
+			Assert.Equal("Sales", copy.DataItemName);
+			Assert.Equal("Sales", copy.DataMember);
+			Assert.Same(item.DataSource, copy.DataSource);
 		}
 
 		class DropDownHost : ITypeDescriptorContext, IWindowsFormsEditorService

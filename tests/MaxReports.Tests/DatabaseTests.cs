@@ -38,6 +38,31 @@ namespace MaxReports.Tests
 			Assert.DoesNotContain("sale_id=\"4\"", packet);
 		}
 
+		DataSourceEngine insertSource(string sql, int type, params DataParamType[] dataParams)
+		{
+			DataSourceType data = new DataSourceType();
+			data.SourceName = "Adhoc";
+			data.Type = type;
+			data.MastSource = new MastSourceType();
+			data.DataParams = dataParams;
+			data.SourceDesc = Convert.ToBase64String(Encoding.Default.GetBytes(sql));
+			DataSourceEngine source = new DataSourceEngine(new DataSourceFactory(new SysReportsType(), data));
+			engine.insertDataSource(source);
+			return source;
+		}
+
+		[Fact]
+		public void SqlParamValuesAreBoundAsDataNotPastedIntoTheSql()
+		{
+			insertSource("select sale_id from sys_user_baseinfo where product_id = :ParamProductID order by sale_id", 0);
+			engine.EngineParams.putReportparam("ParamProductID", "2");
+			Assert.Contains("<ROWDATA><ROW sale_id=\"2\" ></ROW>\n<ROW sale_id=\"6\" ></ROW>", TestProject.DecodePacket(engine.toStringBuffer().ToString(), "Adhoc"));
+
+			engine.getDataSource("Adhoc").setExecSQL(false);
+			engine.EngineParams.putReportparam("ParamProductID", "2 or 1=1");
+			Assert.Contains("invalid input syntax for type integer", Assert.Throws<Exception>(() => engine.toStringBuffer()).Message);
+		}
+
 		[Fact]
 		public void ProcedureSourcePassesItsFixedValueAndReportParam()
 		{
@@ -49,20 +74,32 @@ namespace MaxReports.Tests
 			Assert.Contains("sale_date=\"2024-01-12\"", packet);
 			Assert.Contains("sale_date=\"2024-02-25\"", packet);
 			Assert.DoesNotContain("product_name=\"Tea\"", packet);
+
+			DataParamType begin = new DataParamType();
+			begin.Name = "ParamBeginDate";
+			begin.Type = "1_3_0";
+			DataParamType product = new DataParamType();
+			product.Name = "ParamProductID";
+			product.Type = "1_3_0";
+			insertSource("sys_product_sales", 1, begin, product);
+			engine.EngineParams.putReportparam("ParamBeginDate", "2024-02-01");
+			packet = TestProject.DecodePacket(engine.toStringBuffer().ToString(), "Adhoc");
+			Assert.Contains("sale_date=\"2024-02-25\"", packet);
+			Assert.DoesNotContain("sale_date=\"2024-01-12\"", packet);
 		}
 
 		[Fact]
 		public void SqlTheServerRejectsFailsWithTheServersMessage()
 		{
-			DataSourceType data = new DataSourceType();
-			data.SourceName = "Broken";
-			data.MastSource = new MastSourceType();
-			data.SourceDesc = Convert.ToBase64String(Encoding.Default.GetBytes("select * from no_such_table"));
-			DataSourceEngine source = new DataSourceEngine(new DataSourceFactory(new SysReportsType(), data));
-			engine.insertDataSource(source);
+			DataSourceEngine source = insertSource("select * from no_such_table", 0);
 
 			Exception error = Assert.Throws<Exception>(() => engine.toStringBuffer());
 			Assert.Contains("relation \"no_such_table\" does not exist", error.Message);
+			Assert.False(source.isExecSQL());
+
+			engine.removeDataSource("Adhoc");
+			source = insertSource("select 10 / (3 - x) as v from generate_series(1, 5) x", 0);
+			Assert.Contains("division by zero", Assert.Throws<Exception>(() => engine.toStringBuffer()).Message);
 			Assert.False(source.isExecSQL());
 		}
 	}

@@ -37,14 +37,17 @@ namespace MaxReports.Tests
 		{
 			SysReportsParams param = new SysReportsParams();
 			param.putReportparam("parambegindate", "2024-01-01");
+			param.putReportparam("ParamProductIDs", "R&D <\"A\">");
 			engine.setParams(param);
 			engine.insertReport("sys_orginfo_fenlanreport");
 			engine.loadFromDataSource("SYS_USER_BASEINFODATA", SalesTable());
+			engine.getDataSource("Sys_user_BaseInfoData").insertField(new DataSourceField("flag", "boolean", 1, null));
 
-			string xml = TestProject.Decode(Encoding.Default.GetString(engine.outEncodeData().GetBuffer()));
+			string xml = TestProject.Decode(Encoding.Default.GetString(engine.outEncodeData().ToArray()));
 			Assert.Equal(engine.toStringBuffer().ToString(), xml);
 			Assert.StartsWith("<MaxReports ShowToolBar=\"True\" ShowPrint=\"True\" ShowSave=\"True\"><Reports><Report Name=\"sys_orginfo_fenlanreport\"", xml);
 			Assert.Contains("<Param Name=\"ParamBeginDate\" DisplayName=\"Begin date\" Type=\"3\" Value=\"2024-01-01\" />", xml);
+			Assert.Contains("<Param Name=\"ParamProductIDs\" DisplayName=\"Products\" Type=\"2\" Value=\"R&amp;D &lt;&quot;A&quot;&gt;\" />", xml);
 			Assert.Contains("<Functions><Function Name=\"SumAmount\"", xml);
 			Assert.Contains("<DataSources><DataSource SourceName=\"Sys_user_BaseInfoData\"", xml);
 			Assert.Contains("<ReportFile Name=\"sys_orginfo_fenlanreport\"></ReportFile>", xml);
@@ -53,8 +56,12 @@ namespace MaxReports.Tests
 			Assert.Contains("<FIELD attrname=\"sale_id\" fieldtype=\"i4\"  displayname=\"sale_id\"/>", packet);
 			Assert.Contains("<FIELD attrname=\"amount\" fieldtype=\"r8\"", packet);
 			Assert.Contains("<FIELD attrname=\"product_name\" fieldtype=\"string\" width=\"4000\"", packet);
+			Assert.Contains("<FIELD attrname=\"flag\" fieldtype=\"string\" width=\"1\"  displayname=\"flag\"/>", packet);
 			Assert.Contains("sale_date=\"2024-01-15\"", packet);
 			Assert.Contains("product_name=\"Tea &amp; cake\"", packet);
+
+			Assert.Throws<Exception>(() => engine.loadFromDataSource("Sys_user_BaseInfoData", null));
+			Assert.False(engine.getDataSource("Sys_user_BaseInfoData").isExecSQL());
 
 			engine.removeDataSource("sys_user_baseinfodata");
 			Assert.Null(engine.getDataSource("Sys_user_BaseInfoData"));

@@ -5,7 +5,9 @@ using System.Text.RegularExpressions;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
+using MaxReports.Engine.Engreport;
 using MaxReports.MaxComponent;
+using MaxReports.Report;
 using MaxReports.Report.Taglib;
 using Xunit;
 
@@ -14,6 +16,20 @@ namespace MaxReports.Tests
 	// Webform1.aspx's path, without the web host: its three param controls, its report, its viewer.
 	public class WebPageTests
 	{
+		// An engine of the caller's, whose stream keeps room after its data.
+		class RoomyEngine : SysReportEngine, SysReportEngineFace
+		{
+			public RoomyEngine(HttpContext context) : base(context) { }
+
+			public new MemoryStream outEncodeData()
+			{
+				byte[] data = base.outEncodeData().ToArray();
+				MemoryStream stream = new MemoryStream(data.Length * 2);
+				stream.Write(data, 0, data.Length);
+				return stream;
+			}
+		}
+
 		[Fact]
 		public void ViewerShowsTheRowsOfThePageParams()
 		{
@@ -56,6 +72,15 @@ namespace MaxReports.Tests
 			Assert.DoesNotContain("sale_id=\"2\"", rows);
 			Assert.DoesNotContain("sale_id=\"4\"", rows);
 			Assert.Null(context.Items["Session_Sys_Report_InstanceEngine"]);
+
+			SysReportEngine assigned = new RoomyEngine(context);
+			assigned.insertReport("sys_orginfo_fenlanreport");
+			assigned.loadFromDataSource("Sys_user_BaseInfoData", EngineTests.SalesTable());
+			viewer.Engine = assigned;
+			html = new StringWriter();
+			viewer.RenderControl(new HtmlTextWriter(html));
+			data = Regex.Match(html.ToString(), "<textarea id=\"MaxRepViewer1_Data\" style=\"display:none\">(.*)</textarea>").Groups[1].Value;
+			Assert.Contains("product_name=\"Tea &amp; cake\"", TestProject.DecodePacket(TestProject.Decode(data), "Sys_user_BaseInfoData"));
 		}
 	}
 }

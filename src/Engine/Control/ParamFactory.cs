@@ -106,13 +106,13 @@ namespace MaxReports.Engine.Control
             StringBuilder strOut = new StringBuilder("");
 
             strOut.Append("<Param Name=\"");
-            strOut.Append(ParamName);
+            strOut.Append(System.Security.SecurityElement.Escape(ParamName));
             strOut.Append("\" DisplayName=\"");
-            strOut.Append(ParamDisplayName);
+            strOut.Append(System.Security.SecurityElement.Escape(ParamDisplayName));
             strOut.Append("\" Type=\"");
             strOut.Append(Type);
             strOut.Append("\" Value=\"");
-            strOut.Append(ParamValue);
+            strOut.Append(System.Security.SecurityElement.Escape(ParamValue));
             strOut.Append("\" />");
             return strOut;
         }

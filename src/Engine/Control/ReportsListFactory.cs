@@ -16,7 +16,7 @@ namespace MaxReports.Engine.Control
 		    get {
 			  lock( typeof( ReportsListFactory ) ) {
 				if (instance == null) instance = new ReportsListFactory();
-				instance.loadReportsProject();
+				lock( instance ) instance.loadReportsProject();
 				return instance;
 			  }
 		    }
@@ -58,8 +58,9 @@ namespace MaxReports.Engine.Control
 					strConvert.Append(line);
 				}
 				sr.Close();
-			}catch (Exception) {
+			}catch (Exception e) {
 				PrintMessage.printMessage("装载项目文件："+MaxReports.Report.Util.ReportInitPathFactory.ReportHome+MaxReports.Report.Util.ReportInitPathFactory.SysReportProjectName+"."+ReportsExt+" 错误！");
+				throw new Exception("无法读取报表项目文件："+Filename+":"+e.Message);
 			}
 			byte[] readout= Convert.FromBase64String(strConvert.ToString());
 			readout = DBTools.Encrypt(readout,readout.Length);
@@ -68,19 +69,21 @@ namespace MaxReports.Engine.Control
 			sBuilder.Append(System.Text.Encoding.Default.GetString(readout));
 			System.IO.StringReader sr2 = new System.IO.StringReader(sBuilder.ToString());
 			XmlTextReader reader = null;
+			autoclass.SysReportsType data = null;
 			string error = null;
 			try {
 			  reader = new XmlTextReader(sr2);
 			  reader.XmlResolver = null;
-			  XmlData = (autoclass.SysReportsType)deserializer.Deserialize(reader);
+			  data = (autoclass.SysReportsType)deserializer.Deserialize(reader);
 			}catch (Exception e) {
 				PrintMessage.printMessage("装载项目文件："+MaxReports.Report.Util.ReportInitPathFactory.ReportHome+MaxReports.Report.Util.ReportInitPathFactory.SysReportProjectName+"."+ReportsExt+" 错误："+e.Message);
-			  XmlData = null ;
+			  data = null ;
 			}
 			if ( reader != null ) reader.Close() ;
-			if ( error != null ) XmlData = null ;
+			if ( error != null ) data = null ;
 			else error = "";
-			if ( XmlData == null ) throw new Exception("无法读取报表项目文件："+Filename+":"+error);
+			if ( data == null ) throw new Exception("无法读取报表项目文件："+Filename+":"+error);
+			XmlData = data ;
 			if ( PrintMessage.traceLow ) PrintMessage.printMessage("装载项目成功！");
 			lastmodiproject=finfo.LastWriteTime.Ticks;
 

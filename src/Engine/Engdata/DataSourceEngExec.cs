@@ -26,12 +26,13 @@ namespace MaxReports.Engine.Engdata
 		
 		protected internal virtual string initSQLString(){
 			if ( isStoreProcedure ) resolveSQLString = "" ;
-			else resolveSQLString = resolveParamSQLString() ;
+			else resolveSQLString = resolveParamSQLString(false) ;
 			return resolveSQLString ;
 		}
 		
 		OleDbDataReader ExecSQL() {
-			commandstate = new OleDbCommand(resolveSQLString,conn) ;
+			commandstate = new OleDbCommand("",conn) ;
+			commandstate.CommandText = resolveParamSQLString(true) ;
 			resultset = commandstate.ExecuteReader() ;
 			return resultset ;
 		}
@@ -58,7 +59,7 @@ namespace MaxReports.Engine.Engdata
 				  commandstate.Parameters.Add(sName,(object)sValue);
 				}else{
 				  string sName2 = paramStr + paramInit.ToString() ;
-				  commandstate.Parameters.Add(sName2,(object)getParamValue(sName)) ;
+				  commandstate.Parameters.Add(sName2,(object)getParamValue(sName,false)) ;
 				}
 			  }
 			  paramInit ++ ;
@@ -75,23 +76,36 @@ namespace MaxReports.Engine.Engdata
 			}
 		}
 		
-		string resolveParamSQLString() {
+		string resolveParamSQLString(bool bindParams) {
 			StringBuilder ParamSQLString = new StringBuilder("") ;
 			StringBuilder ssb= new StringBuilder(SQLString) ;
 			StringBuilder ssb2= new StringBuilder();
 			string paramStr = DBTools.getParameterNameInString(ssb,ssb2);
 			while(paramStr != null ){
 			  ParamSQLString.Append(ssb2);
-			  ParamSQLString.Append(getParamValue(paramStr));
+			  ParamSQLString.Append(bindParams ? bindParamValue(paramStr) : getParamValue(paramStr,true));
 			  paramStr = DBTools.getParameterNameInString(ssb,ssb2);
 			}
 			ParamSQLString.Append(ssb2);
 			return ParamSQLString.ToString() ;
 		}
 		
-		string getParamValue(string s) {
-			if ( SQLParams != null ) return SQLParams.getParamValue(s,true) ;
+		string getParamValue(string s,bool NeedFormat) {
+			if ( SQLParams != null ) return SQLParams.getParamValue(s,NeedFormat) ;
 			else return "" ;
+		}
+
+		//参数值作为OleDb参数传入,SQL中只留占位符;数组参数的每个值各占一个占位符
+		string bindParamValue(string s) {
+			string sValue = getParamValue(s,false) ;
+			int sType = ReportsListFactory.Instance.getParam(s).Type ;
+			string[] values = sType == 4 ? sValue.Split(',') : new string[]{ sValue } ;
+			string[] markers = new string[values.Length] ;
+			for ( int i = 0 ; i < values.Length ; i++ ) {
+			  commandstate.Parameters.Add(s,(object)values[i]) ;
+			  markers[i] = sType == 3 ? "to_date(?,'YYYY-MM-DD')" : "?" ;
+			}
+			return String.Join(",",markers) ;
 		}
 
 	}

@@ -119,6 +119,8 @@ namespace MaxReports.Engine.Engdata
 			}
 			catch (System.Exception e) 
 			{
+				ExecSQL = false;
+				throw new System.Exception(e.Message);
 			}
 		}
 		
@@ -287,7 +289,7 @@ namespace MaxReports.Engine.Engdata
 						case OleDbType.VarChar: 
 						case OleDbType.LongVarChar: 
 						case OleDbType.VarWChar: 
-							insertField(new DataSourceField(name, "String", Convert.ToInt32(schemaTable.Rows[iLoop]["NumericPrecision"]), null));
+							insertField(new DataSourceField(name, "String", Convert.ToInt32(schemaTable.Rows[iLoop]["ColumnSize"]), null));
 							break;
 						
 						case OleDbType.IDispatch: 
@@ -424,6 +426,7 @@ namespace MaxReports.Engine.Engdata
 				}
 				catch (System.Exception e)
 				{
+					throw new System.Exception(e.Message);
 				}
 				ed.Close();
 				if (cn != null)

@@ -94,6 +94,8 @@ namespace MaxReports.Engine.Engdata
 				temp_Str = "<FIELD attrname=\"" + attrName + "\" fieldtype=\"date\" ";
 			else if (fieldtype.ToUpper().Equals(("datetime").ToUpper()))
 				temp_Str = "<FIELD attrname=\"" + attrName + "\" fieldtype=\"datetime\" ";
+			else
+				temp_Str = "<FIELD attrname=\"" + attrName + "\" fieldtype=\"string\" width=\"" + fieldwidth + "\" ";
 			temp_Str = temp_Str + " displayname=\"" + System.Security.SecurityElement.Escape(displayname) + "\"/>";
 			return temp_Str;
 		}

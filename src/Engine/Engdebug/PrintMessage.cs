@@ -26,7 +26,7 @@ namespace MaxReports.Engine.Engdebug
 			{
 				if (debugstreamWriter == null && ReportInitPathFactory.SysReportDebugLevel > 0 && ReportInitPathFactory.SysReportDebugFile != "")
 				{
-					debugStream = new System.IO.FileStream(ReportInitPathFactory.SysReportDebugFile, System.IO.FileMode.OpenOrCreate, System.IO.FileAccess.ReadWrite);
+					debugStream = new System.IO.FileStream(ReportInitPathFactory.SysReportDebugFile, System.IO.FileMode.Create, System.IO.FileAccess.ReadWrite);
 					debugstreamWriter = new System.IO.StreamWriter(debugStream);
 					debugstreamWriter.BaseStream.Seek(0, System.IO.SeekOrigin.Begin);
 				}
@@ -38,6 +38,7 @@ namespace MaxReports.Engine.Engdebug
 		}
 		
 		//'向客户的报表debug文件打印内容
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
 		public static void  printMessage(System.String msg)
 		{
 			

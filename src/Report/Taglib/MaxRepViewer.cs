@@ -49,7 +49,8 @@ namespace MaxReports.Report.Taglib
 	      get
 	      {
 	        bool islocal=false; 
-	        SysReportEngineFace reportEngine=(SysReportEngineFace) Context.Session[EngineName];
+	        SysReportEngineFace reportEngine=this.reportEngine;
+	        if (reportEngine==null) reportEngine=(SysReportEngineFace) Context.Session[EngineName];
 	        islocal=(reportEngine==null);
 	        if (islocal) 
 	        {
@@ -98,7 +99,7 @@ namespace MaxReports.Report.Taglib
         str.Append("> \n </OBJECT> \n");
 				str.Append("<textarea id=\""+this.ID+"_Data\" style=\"display:none\">");
 
-        string hisdata=System.Text.Encoding.Default.GetString(outhtml.GetBuffer());
+        string hisdata=System.Text.Encoding.Default.GetString(outhtml.ToArray());
       	
 				str.Append(hisdata);
         str.Append("</textarea> \n");

@@ -79,6 +79,7 @@ namespace MaxReports.Report.Util
 			{
 				initPath();
 				string	value=ReportConf.BaseConfInfo.ReportHome;
+				if (value==null) value="";
 				//检查路径值是否正确如果为空或无长度值丢空
 				if (value!=null&&value.Length>0)
 					if(!checkPathisall(value))
@@ -150,7 +151,8 @@ namespace MaxReports.Report.Util
 			
 			System.IO.FileInfo fi=new System.IO.FileInfo(path);
 			if(!fi.Exists)
-				return ;
+				if(ReportConf==null) throw new System.Exception("无法读取报表配置文件！"+path);
+				else return ;
 
 			if(lastmodiproject>=fi.LastWriteTime.Ticks)
 				return ;
@@ -168,6 +170,7 @@ namespace MaxReports.Report.Util
 			} catch(System.Exception e)
 			{
 				ReportConf=null;
+				if(myXmlReader!=null) myXmlReader.Close();
 				throw new System.Exception(e.ToString());
 			}
 			if(myXmlReader!=null) myXmlReader.Close();
