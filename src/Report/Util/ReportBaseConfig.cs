@@ -79,13 +79,12 @@ namespace MaxReports.Report.Util
 			{
 				initPath();
 				string	value=ReportConf.BaseConfInfo.ReportHome;
-				if (value==null) value="";
 				//检查路径值是否正确如果为空或无长度值丢空
 				if (value!=null&&value.Length>0)
 					if(!checkPathisall(value))
 						value=ReportBaseConfigPath+value;
 				//检查路径最后一个字符,为\加上/,什么也不是加上/
-				if(!value.EndsWith("/"))
+				if(value==null||!value.EndsWith("/"))
 						value+="/";
 				return value;
 				
