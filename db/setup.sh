@@ -8,7 +8,12 @@ setting() { tr ';' '\n' <<<"$connection" | sed -n "s/^$1=//p"; }
 user=$(setting Username) password=$(setting Password) database=$(setting Database)
 
 read -r version cluster port status _ < <(pg_lsclusters -h | head -n 1)
-[ "$status" = online ] || pg_ctlcluster "$version" "$cluster" start
+if [ "$status" != online ]; then
+	# a socket lock left by a server that no longer runs keeps the cluster from starting
+	lock=/var/run/postgresql/.s.PGSQL.$port.lock
+	[ ! -f "$lock" ] || [ "$(cat "/proc/$(head -n 1 "$lock")/comm" 2>/dev/null)" = postgres ] || rm -f "$lock"
+	pg_ctlcluster "$version" "$cluster" start
+fi
 as_postgres() { su postgres -c "psql -p $port -tAq $*"; }
 [ -n "$(as_postgres "-c \"select 1 from pg_roles where rolname = '$user'\"")" ] ||
 	as_postgres "-c \"create role $user login password '$password'\""
