@@ -13,7 +13,7 @@ namespace MaxReports.Engine.Engdata
 	public class DataSourceEngine:MaxReports.Report.Data.DataSourceFace
 	{
 		
-		protected internal System.String MastFiled = null; //'指示从表中指定字段
+		protected internal System.String MastField = null; //'指示从表中指定字段
 		private System.Collections.ArrayList Fields = new System.Collections.ArrayList(10); //'数据源中字段信息，DataSourceField类型
 		private System.Collections.ArrayList Records = new System.Collections.ArrayList(10); //'数据源中的记录 保存DataSourceRecord类型数据
 		private System.String SQLString = null; //'数据源的sql含义
@@ -71,7 +71,7 @@ namespace MaxReports.Engine.Engdata
 		
 		public System.String getSQLString()
 		{
-			return (System.String) SQLString;
+			return SQLString;
 		}
 		
 		public void  setSQLString(System.String datasourcename, System.String sql)
@@ -146,18 +146,18 @@ namespace MaxReports.Engine.Engdata
 					if (TheColumnName != null)
 						TheColumnName = TheColumnName.ToLower();
 					
-					if (TheDataType == System.Type.GetType("System.String") || TheDataType == System.Type.GetType("System.Char"))
+					if (TheDataType == typeof(System.String) || TheDataType == typeof(System.Char))
 					{
 						Width = tempDataColumn.MaxLength;
 						if (Width <= 0)
 							Width = 4000;
 						insertField(new DataSourceField(TheColumnName, "String", Width, null));
 					}
-					else if (TheDataType == System.Type.GetType("System.Int32") || TheDataType == System.Type.GetType("System.Int16") || TheDataType == System.Type.GetType("System.Int64") || TheDataType == System.Type.GetType("System.Byte") || TheDataType == System.Type.GetType("System.SByte") || TheDataType == System.Type.GetType("System.UInt16") || TheDataType == System.Type.GetType("System.UInt32") || TheDataType == System.Type.GetType("System.UInt64"))
+					else if (TheDataType == typeof(System.Int32) || TheDataType == typeof(System.Int16) || TheDataType == typeof(System.Int64) || TheDataType == typeof(System.Byte) || TheDataType == typeof(System.SByte) || TheDataType == typeof(System.UInt16) || TheDataType == typeof(System.UInt32) || TheDataType == typeof(System.UInt64))
 						insertField(new DataSourceField(TheColumnName, "integer", - 1, null));
-					else if (TheDataType == System.Type.GetType("System.DateTime") || TheDataType == System.Type.GetType("System.TimeSpan"))
+					else if (TheDataType == typeof(System.DateTime) || TheDataType == typeof(System.TimeSpan))
 						insertField(new DataSourceField(TheColumnName, "datetime", - 1, null));
-					else if (TheDataType == System.Type.GetType("System.Double") || TheDataType == System.Type.GetType("System.Decimal") || TheDataType == System.Type.GetType("System.Single"))
+					else if (TheDataType == typeof(System.Double) || TheDataType == typeof(System.Decimal) || TheDataType == typeof(System.Single))
 						insertField(new DataSourceField(TheColumnName, "float", - 1, null));
 					else
 						insertField(new DataSourceField(TheColumnName, "String", 4000, null));
@@ -169,7 +169,6 @@ namespace MaxReports.Engine.Engdata
 			}
 			
 			/*构造记录*/
-			int iCount = 0; //'记录条数
 			try
 			{
 				DataSourceRecordFace tempRecord = null;
@@ -182,7 +181,6 @@ namespace MaxReports.Engine.Engdata
 				while (tempEnumerator2.MoveNext())
 				{
 					tempDataRow = (System.Data.DataRow) tempEnumerator2.Current;
-					iCount = iCount + 1;
 					tempRecord = new DataSourceRecord();
 					
 					System.Data.DataColumn tempDataColumn2;
@@ -216,7 +214,7 @@ namespace MaxReports.Engine.Engdata
 		//INPUT: OLEDBDataReader对象
 		//OUTPUT: 无返回值
 		//**************************************************************************
-		private void  ChageResultToXml(System.Data.OleDb.OleDbDataReader Result)
+		private void  ChangeResultToXml(System.Data.OleDb.OleDbDataReader Result)
 		{
 			if (Result == null)
 				throw new System.Exception("无法获得输出结果，请检查你的语句！");
@@ -226,7 +224,6 @@ namespace MaxReports.Engine.Engdata
 			OleDbType OleDbTypeColumn;
 			System.String type;
 			System.String name;
-			int Width;
 			
 			/*构造字段*/
 			try
@@ -308,35 +305,32 @@ namespace MaxReports.Engine.Engdata
 			
 			
 			/*构造记录*/
-			int iCount = 0;
 			try
 			{
 				
 				DataSourceRecordFace record;
-				int itemp_LoopColumn;
+				int iColumn;
 				System.Object tempObj;
-				System.String value_Renamed;
+				System.String value;
 				
 				record = null;
 				
 				while (Result.Read())
 				{
-					iCount = iCount + 1;
 					record = new DataSourceRecord();
 					
 					
-					for (itemp_LoopColumn = 0; itemp_LoopColumn < schemaTable.Rows.Count; itemp_LoopColumn++)
+					for (iColumn = 0; iColumn < schemaTable.Rows.Count; iColumn++)
 					{
-						OleDbTypeColumn = (OleDbType) schemaTable.Rows[itemp_LoopColumn]["ProviderType"];
-						name = Convert.ToString(schemaTable.Rows[itemp_LoopColumn]["ColumnName"]).ToLower();
-						tempObj = Result[itemp_LoopColumn];
+						name = Convert.ToString(schemaTable.Rows[iColumn]["ColumnName"]).ToLower();
+						tempObj = Result[iColumn];
 						
-						value_Renamed = getValue(tempObj);
+						value = getValue(tempObj);
 						
-						if (value_Renamed == null)
-							value_Renamed = "";
+						if (value == null)
+							value = "";
 						
-						record.setFieldValue(name, value_Renamed);
+						record.setFieldValue(name, value);
 					}
 					if (RecordExpand != null)
 					{
@@ -358,11 +352,11 @@ namespace MaxReports.Engine.Engdata
 			
 			System.Type objType = obj.GetType();
 			
-			System.String value_Renamed = Convert.ToString(obj);
+			System.String value = Convert.ToString(obj);
 			//如果值是日期类型则进行格式化
 			if (objType.FullName.Equals("System.DateTime"))
-				value_Renamed = ((System.DateTime) obj).ToString("yyyy-MM-dd");
-			return value_Renamed;
+				value = ((System.DateTime) obj).ToString("yyyy-MM-dd");
+			return value;
 		}
 		
 		//如果类型是静态数据,则不应该去访问数据库
@@ -422,7 +416,7 @@ namespace MaxReports.Engine.Engdata
 				rd = ed.execOracle();
 				try
 				{
-					ChageResultToXml(rd);
+					ChangeResultToXml(rd);
 				}
 				catch (System.Exception e)
 				{
@@ -464,16 +458,16 @@ namespace MaxReports.Engine.Engdata
 			
 			System.Collections.IEnumerator tempEnumerator;
 			tempEnumerator = Fields.GetEnumerator();
-			System.Object temp_Object = null;
-			System.String temp_Str = "";
+			System.Object field = null;
+			System.String fieldXml = "";
 			while (tempEnumerator.MoveNext())
 			{
-				temp_Object = tempEnumerator.Current;
-				if (temp_Object is DataSourceFieldFace)
-					temp_Str = ((DataSourceFieldFace) temp_Object).toXml();
+				field = tempEnumerator.Current;
+				if (field is DataSourceFieldFace)
+					fieldXml = ((DataSourceFieldFace) field).toXml();
 				else
-					temp_Str = "";
-				sbXml.Append(temp_Str);
+					fieldXml = "";
+				sbXml.Append(fieldXml);
 				sbXml.Append("\n");
 			}
 			
@@ -499,16 +493,16 @@ namespace MaxReports.Engine.Engdata
 			System.Collections.IEnumerator tempEnumerator;
 			
 			tempEnumerator = Records.GetEnumerator();
-			System.String temp_Str = "";
-			System.Object temp_Object = null;
+			System.String recordXml = "";
+			System.Object record = null;
 			while (tempEnumerator.MoveNext())
 			{
-				temp_Object = tempEnumerator.Current;
-				if (temp_Object is DataSourceRecordFace)
-					temp_Str = ((DataSourceRecordFace) temp_Object).toXml();
+				record = tempEnumerator.Current;
+				if (record is DataSourceRecordFace)
+					recordXml = ((DataSourceRecordFace) record).toXml();
 				else
-					temp_Str = "";
-				sbXml.Append(temp_Str);
+					recordXml = "";
+				sbXml.Append(recordXml);
 				sbXml.Append("\n");
 			}
 			sbXml.Append("</ROWDATA>");
@@ -523,7 +517,7 @@ namespace MaxReports.Engine.Engdata
 		//exception : 无
 		//**************************************************************************
 		//'返回数据源以Xml形式描述的数据
-		public bool SourceDataToXml(System.IO.Stream out_Renamed)
+		public bool SourceDataToXml(System.IO.Stream output)
 		{
 			if (!CanExecSQL())
 				//'如果是静态数据类型没有必要执行sql语句
@@ -531,21 +525,15 @@ namespace MaxReports.Engine.Engdata
 			
 			System.Text.StringBuilder sbXml = new System.Text.StringBuilder("<?xml version=\"1.0\" encoding=\"GB2312\" standalone=\"yes\"?><DATAPACKET Version=\"2.0\">\n");
 			
-			System.Text.StringBuilder MetaData = new System.Text.StringBuilder("");
-			MetaData.Append(FieldstoXml().ToString());
-			MetaData.Append("\n");
-			
-			System.Text.StringBuilder ROWData = new System.Text.StringBuilder("");
-			ROWData.Append(RecordstoXml().ToString());
-			
-			sbXml.Append(MetaData);
-			sbXml.Append(ROWData);
+			sbXml.Append(FieldstoXml());
+			sbXml.Append("\n");
+			sbXml.Append(RecordstoXml());
 			
 			sbXml.Append("</DATAPACKET>");
 			
 			System.Byte[] by = System.Text.Encoding.Default.GetBytes(sbXml.ToString());
 			
-			out_Renamed.Write(by, 0, by.Length);
+			output.Write(by, 0, by.Length);
 			
 			return true;
 		}
@@ -566,15 +554,15 @@ namespace MaxReports.Engine.Engdata
 			
 			//'记录SQL语句部分
 			sbXml.Append("<SourceDesc>");
-			System.String temp_Str = SQLString;
-			if (temp_Str == null)
-				temp_Str = "";
+			System.String sourceDesc = SQLString;
+			if (sourceDesc == null)
+				sourceDesc = "";
 			if (CanExecSQL())
 				//'如果不是静态数据则设置sql语句为原始含义,否则为译意
-				temp_Str = System.Convert.ToBase64String(System.Text.Encoding.Default.GetBytes(temp_Str));
+				sourceDesc = System.Convert.ToBase64String(System.Text.Encoding.Default.GetBytes(sourceDesc));
 			else
-				temp_Str = System.Convert.ToBase64String(System.Text.Encoding.Default.GetBytes(resolveSQLString));
-			sbXml.Append(temp_Str);
+				sourceDesc = System.Convert.ToBase64String(System.Text.Encoding.Default.GetBytes(resolveSQLString));
+			sbXml.Append(sourceDesc);
 			sbXml.Append("</SourceDesc>");
 			
 			//'记录主从关系内容
@@ -617,9 +605,9 @@ namespace MaxReports.Engine.Engdata
 			return DataSourceName;
 		}
 		
-		public void  setRecordExpand(ReportRecordChange value_Renamed)
+		public void  setRecordExpand(ReportRecordChange value)
 		{
-			this.RecordExpand = value_Renamed;
+			this.RecordExpand = value;
 		}
 		
 		public ReportRecordChange getRecordExpand()

@@ -82,22 +82,22 @@ namespace MaxReports.Engine.Engdata
 		
 		public virtual System.String toXml()
 		{
-			System.String temp_Str = "";
+			System.String xml = "";
 			System.String attrName = System.Security.SecurityElement.Escape(fieldname);
 			if (fieldtype.ToUpper().Equals(("integer").ToUpper()))
-				temp_Str = "<FIELD attrname=\"" + attrName + "\" fieldtype=\"i4\" ";
+				xml = "<FIELD attrname=\"" + attrName + "\" fieldtype=\"i4\" ";
 			else if (fieldtype.ToUpper().Equals(("float").ToUpper()))
-				temp_Str = "<FIELD attrname=\"" + attrName + "\" fieldtype=\"r8\" ";
+				xml = "<FIELD attrname=\"" + attrName + "\" fieldtype=\"r8\" ";
 			else if (fieldtype.ToUpper().Equals(("string").ToUpper()))
-				temp_Str = "<FIELD attrname=\"" + attrName + "\" fieldtype=\"string\" width=\"" + fieldwidth + "\" ";
+				xml = "<FIELD attrname=\"" + attrName + "\" fieldtype=\"string\" width=\"" + fieldwidth + "\" ";
 			else if (fieldtype.ToUpper().Equals(("date").ToUpper()))
-				temp_Str = "<FIELD attrname=\"" + attrName + "\" fieldtype=\"date\" ";
+				xml = "<FIELD attrname=\"" + attrName + "\" fieldtype=\"date\" ";
 			else if (fieldtype.ToUpper().Equals(("datetime").ToUpper()))
-				temp_Str = "<FIELD attrname=\"" + attrName + "\" fieldtype=\"datetime\" ";
+				xml = "<FIELD attrname=\"" + attrName + "\" fieldtype=\"datetime\" ";
 			else
-				temp_Str = "<FIELD attrname=\"" + attrName + "\" fieldtype=\"string\" width=\"" + fieldwidth + "\" ";
-			temp_Str = temp_Str + " displayname=\"" + System.Security.SecurityElement.Escape(displayname) + "\"/>";
-			return temp_Str;
+				xml = "<FIELD attrname=\"" + attrName + "\" fieldtype=\"string\" width=\"" + fieldwidth + "\" ";
+			xml = xml + " displayname=\"" + System.Security.SecurityElement.Escape(displayname) + "\"/>";
+			return xml;
 		}
 	}
 }

@@ -7,7 +7,7 @@ namespace MaxReports.Engine.Engdata
 	public class DataSourceRecord:DataSourceRecordFace
 	{
 		
-		protected internal System.String MastFiled = null;
+		protected internal System.String MastField = null;
 		private System.Collections.Hashtable Record = new System.Collections.Hashtable();
 		
 		public DataSourceRecord()
@@ -52,21 +52,21 @@ namespace MaxReports.Engine.Engdata
 			
 			System.Text.StringBuilder Result = new System.Text.StringBuilder("<");
 			System.String rootname = "ROW";
-			if (MastFiled != null && MastFiled.Length > 0)
-				rootname += MastFiled.ToLower();
+			if (MastField != null && MastField.Length > 0)
+				rootname += MastField.ToLower();
 			
 			Result.Append(rootname);
-			System.Collections.IEnumerator temp_enum;
+			System.Collections.IEnumerator fieldNames;
 			
-			temp_enum = ((System.Collections.ICollection) Record.Keys).GetEnumerator();
-			System.String temp_Str = "";
+			fieldNames = Record.Keys.GetEnumerator();
+			System.String fieldName = "";
 			System.String fieldValue = "";
-			while (temp_enum.MoveNext())
+			while (fieldNames.MoveNext())
 			{
-				temp_Str = (System.String) temp_enum.Current;
+				fieldName = (System.String) fieldNames.Current;
 				//' 从Record对象中取得每一个字段的值
-				fieldValue = (System.String) Record[temp_Str];
-				Result.Append(" " + temp_Str + "=\"" + System.Security.SecurityElement.Escape(fieldValue) + "\" ");
+				fieldValue = (System.String) Record[fieldName];
+				Result.Append(" " + fieldName + "=\"" + System.Security.SecurityElement.Escape(fieldValue) + "\" ");
 			}
 			
 			Result.Append(">");
