@@ -16,8 +16,7 @@ namespace MaxReports.Engine.Control
 		
 		 public string ReportName{
 			 get{
-			    string rn = ReportData.Name==null?null:ReportData.Name.ToLower();
-				return rn ;
+				return ReportData.Name==null?null:ReportData.Name.ToLower();
 			}
 		}
 		
@@ -387,7 +386,7 @@ namespace MaxReports.Engine.Control
 			return Already ;
 		}
 
-		private bool checkMensal() {
+		private bool checkMonthly() {
 			int nowDay = System.DateTime.Now.Day ;
 			int nowHour = System.DateTime.Now.Hour ;
 			int nowMinute = System.DateTime.Now.Minute ;
@@ -408,7 +407,7 @@ namespace MaxReports.Engine.Control
 			if ( TimeType == 0 ) return checkHourly() ;
 			else if ( TimeType == 1 ) return checkEveryday() ;
 			else if ( TimeType == 2 ) return checkWeekly() ;
-			else if ( TimeType == 3 ) return checkMensal() ;
+			else if ( TimeType == 3 ) return checkMonthly() ;
 			else return false ;
 		}
 		

@@ -65,9 +65,7 @@ namespace MaxReports.Engine.Control
 			byte[] readout= Convert.FromBase64String(strConvert.ToString());
 			readout = DBTools.Encrypt(readout,readout.Length);
 			//------END读取数据
-			StringBuilder sBuilder = new StringBuilder();
-			sBuilder.Append(System.Text.Encoding.Default.GetString(readout));
-			System.IO.StringReader sr2 = new System.IO.StringReader(sBuilder.ToString());
+			System.IO.StringReader sr2 = new System.IO.StringReader(System.Text.Encoding.Default.GetString(readout));
 			XmlTextReader reader = null;
 			autoclass.SysReportsType data = null;
 			string error = null;

@@ -56,10 +56,10 @@ namespace MaxReports.Engine.Engdata
 				!XmlDataSource.DataSourceParamisOutResultSet() ) {
 				if ( sName.StartsWith("YD_ProcedureParamValue_") ) {
 				  sName = paramStr + paramInit.ToString() ;
-				  commandstate.Parameters.Add(sName,(object)sValue);
+				  commandstate.Parameters.Add(sName,sValue);
 				}else{
 				  string sName2 = paramStr + paramInit.ToString() ;
-				  commandstate.Parameters.Add(sName2,(object)getParamValue(sName,false)) ;
+				  commandstate.Parameters.Add(sName2,getParamValue(sName,false)) ;
 				}
 			  }
 			  paramInit ++ ;
@@ -102,7 +102,7 @@ namespace MaxReports.Engine.Engdata
 			string[] values = sType == 4 ? sValue.Split(',') : new string[]{ sValue } ;
 			string[] markers = new string[values.Length] ;
 			for ( int i = 0 ; i < values.Length ; i++ ) {
-			  commandstate.Parameters.Add(s,(object)values[i]) ;
+			  commandstate.Parameters.Add(s,values[i]) ;
 			  markers[i] = sType == 3 ? "to_date(?,'YYYY-MM-DD')" : "?" ;
 			}
 			return String.Join(",",markers) ;

@@ -6,8 +6,8 @@ namespace MaxReports.Engine.Engdebug
 	{
 		
 		private static int TRACE_LOW = 1;
-		private static int TRACE_MEDIUM = 2 | Convert.ToInt32(TRACE_LOW);
-		private static int TRACE_HIGH = 4 | Convert.ToInt32(TRACE_LOW) | Convert.ToInt32(TRACE_MEDIUM);
+		private static int TRACE_MEDIUM = 2 | TRACE_LOW;
+		private static int TRACE_HIGH = 4 | TRACE_LOW | TRACE_MEDIUM;
 		
 		
 		public static bool traceLow = ((ReportInitPathFactory.SysReportDebugLevel & TRACE_LOW) == TRACE_LOW);
