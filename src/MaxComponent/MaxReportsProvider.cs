@@ -213,15 +213,12 @@ namespace MaxReports.MaxComponent
       get
       {
         
-        bool islocal=false; 
         HttpContext reportContext=HttpContext.Current;
         SysReportEngineFace reportEngine=(SysReportEngineFace) reportContext.Session[EngineName];
-        islocal=(reportEngine==null);
-        if (islocal) 
+        if (reportEngine==null) 
         {
             reportEngine=(SysReportEngineFace) reportContext.Items[EngineName];
-            islocal=(reportEngine==null);
-            if(islocal) reportEngine=new MaxReports.Engine.Engreport.SysReportEngine(reportContext);
+            if(reportEngine==null) reportEngine=new MaxReports.Engine.Engreport.SysReportEngine(reportContext);
         }
 				
         reportEngine.ReportContext=reportContext;

@@ -17,7 +17,7 @@ namespace MaxReports.Report.Taglib
 
 	public class MaxRepViewer:System.Web.UI.Control   
 	{
-			  String HosAddress="127.0.0.1"; 
+			  String HostAddress="127.0.0.1"; 
 			  int Port=8080;
 			  String ContextPath="";
 			  SysReportEngineFace reportEngine=null;
@@ -48,15 +48,12 @@ namespace MaxReports.Report.Taglib
 	    {
 	      get
 	      {
-	        bool islocal=false; 
 	        SysReportEngineFace reportEngine=this.reportEngine;
 	        if (reportEngine==null) reportEngine=(SysReportEngineFace) Context.Session[EngineName];
-	        islocal=(reportEngine==null);
-	        if (islocal) 
+	        if (reportEngine==null) 
 	        {
 	            reportEngine=(SysReportEngineFace) Context.Items[EngineName];
-	            islocal=(reportEngine==null);
-	            if(islocal) reportEngine=new MaxReports.Engine.Engreport.SysReportEngine(Context);
+	            if(reportEngine==null) reportEngine=new MaxReports.Engine.Engreport.SysReportEngine(Context);
 	        }
 		      reportEngine.ReportContext=Context;
 					return reportEngine;
@@ -72,22 +69,21 @@ namespace MaxReports.Report.Taglib
         else
           Context.Session.Remove(EngineName);
      
-			  HosAddress=Context.Request.ServerVariables["SERVER_NAME"];
+			  HostAddress=Context.Request.ServerVariables["SERVER_NAME"];
 			  Port=int.Parse(Context.Request.ServerVariables["SERVER_PORT"]);
 			  string ContPath=Context.Request.ApplicationPath;
-			  if (ContPath.ToUpper().Equals("/".ToUpper())) ContPath="";
+			  if (ContPath.Equals("/")) ContPath="";
 			  if(ContPath==null) ContPath="";
 			  ContextPath=ContPath;
 			  
 			  StringBuilder str=new StringBuilder(""); 
-				System.IO.MemoryStream outhtml=null; 
-				outhtml=reportEngine.outEncodeData();
+				System.IO.MemoryStream outhtml=reportEngine.outEncodeData();
 
 				 // Output an OBJECT tag
       		 str.Append("<OBJECT ");
        	 str.Append(" id=\""+ID+"\" \n");
        	 str.Append(" classid=\"clsid:0E0F9E58-9524-4509-B71C-A06DE56A6D0B\" \n");
-       	 string http="http://"+HosAddress;
+       	 string http="http://"+HostAddress;
        	if(Port!=80) http+=":"+Port;
        	http+=ContextPath;
        	 str.Append(" codebase=\""+http+"/sysreport/viewer/MaxReportViewer.cab#version="+ReportInitPathFactory.SysReportViewVer+"\"\n");
