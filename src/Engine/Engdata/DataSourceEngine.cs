@@ -414,14 +414,7 @@ namespace MaxReports.Engine.Engdata
 				cn.Open();
 				ed.conn = cn;
 				rd = ed.execOracle();
-				try
-				{
-					ChangeResultToXml(rd);
-				}
-				catch (System.Exception e)
-				{
-					throw new System.Exception(e.Message);
-				}
+				ChangeResultToXml(rd);
 				ed.Close();
 				if (cn != null)
 					cn.Close();
