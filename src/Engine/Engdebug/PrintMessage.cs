@@ -28,7 +28,6 @@ namespace MaxReports.Engine.Engdebug
 				{
 					debugStream = new System.IO.FileStream(ReportInitPathFactory.SysReportDebugFile, System.IO.FileMode.Create, System.IO.FileAccess.ReadWrite);
 					debugstreamWriter = new System.IO.StreamWriter(debugStream);
-					debugstreamWriter.BaseStream.Seek(0, System.IO.SeekOrigin.Begin);
 				}
 			}
 			catch
