@@ -88,8 +88,6 @@ namespace MaxReports.Engine.Engdata
 				xml = "<FIELD attrname=\"" + attrName + "\" fieldtype=\"i4\" ";
 			else if (fieldtype.ToUpper().Equals(("float").ToUpper()))
 				xml = "<FIELD attrname=\"" + attrName + "\" fieldtype=\"r8\" ";
-			else if (fieldtype.ToUpper().Equals(("string").ToUpper()))
-				xml = "<FIELD attrname=\"" + attrName + "\" fieldtype=\"string\" width=\"" + fieldwidth + "\" ";
 			else if (fieldtype.ToUpper().Equals(("date").ToUpper()))
 				xml = "<FIELD attrname=\"" + attrName + "\" fieldtype=\"date\" ";
 			else if (fieldtype.ToUpper().Equals(("datetime").ToUpper()))
